@@ -78,6 +78,8 @@ public class Game : MonoBehaviour {
 	private void rxSubscribe() {
 		adsDisposible = new CompositeDisposable();
 
+		Preferences.soundEnabled.Subscribe(on => VSound.mute = !on).AddTo(this);
+
 		CompositeDisposable cd = new CompositeDisposable();
 
 		if (GameObject.Find("cheatBtn")) {
@@ -113,11 +115,13 @@ public class Game : MonoBehaviour {
 		choose = num;
 
 		// PlayerPrefs is checked again, so an item saved as open after Awake still opens. A locked
-		// item does nothing here.
+		// item shows the ads offer.
 		if (openItemL[num] || PlayerPrefs.GetInt("item"+num) == 1) {
 			applyChoose();
 			changeScreen(gameCanvasGroup, chooseCanvasGroup, 1);
 		} else {
+			adsDisposible.Clear();
+			rxPopup.init(0, 0);
 		}
 	}
 
