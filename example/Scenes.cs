@@ -103,7 +103,7 @@ public static class Scenes
         mode.microphone = mic.AddComponent<MicrophoneInput>();
 
         mode.recordObj = Group("record", screen);
-        mode.humanAnimalObjM = new[] { "human", "dog" }.Select(n => Picture(n, mode.recordObj.transform, n).gameObject).ToArray();
+        mode.humanAnimalObjM = new[] { "human", "animal" }.Select(n => Picture(n + "Image", mode.recordObj.transform, n).gameObject).ToArray();
         foreach (var jumper in mode.humanAnimalObjM)
             jumper.AddComponent<ItemJump>();
         mode.recordSprites = new[] { Art("rec"), Art("rec_on") };
@@ -124,7 +124,7 @@ public static class Scenes
         mode.enPhrase = "Feed me!|Let's go for a walk|I love you";
         mode.ruPhrase = "Покорми меня!|Пойдём гулять|Я тебя люблю";
 
-        mode.soundModeObj = Group("sounds", screen);
+        mode.soundModeObj = Group("soundBoard", screen);
         mode.groupContentL = new List<GameMode.GroupContent>
         {
             Content(new[] { "dog", "cat", "cow" }, false, false, true),
@@ -144,7 +144,7 @@ public static class Scenes
         Group("phrases", mode.groupTransL[3]);
         mode.lockCategoryList = new List<bool> { false, true, false, false };
 
-        mode.toysModeObj = Group("toys", screen);
+        mode.toysModeObj = Group("toyBox", screen);
         mode.toysTrans = Group("toyList", mode.toysModeObj.transform).transform;
         mode.toysGroupContent = Content(new[] { "rattle", "drum", "whistle" }, false, false, true);
         mode.toysGroupContent.enPhrase = "Rattle|Drum|Whistle";
