@@ -17,7 +17,7 @@ public class ComponentTests : Play
     public void CustomShapeButton_counts_a_click_only_on_an_opaque_pixel_of_a_simple_or_sliced_image()
     {
         var texture = new Texture2D(10, 10);
-        for (int x = 0; x < 9; x++)
+        for (int x = 2; x < 8; x++)
             for (int y = 0; y < 10; y++)
                 texture.SetPixel(x, y, Color.white);
         var target = new GameObject("shape");
@@ -32,10 +32,10 @@ public class ComponentTests : Play
             Send(target, ExecuteEvents.pointerClickHandler, x, 0);
             return clicks > before;
         }
-        Assert.True(Click(-45));
-        Assert.False(Click(45));
+        Assert.True(Click(0));
+        Assert.False(Click(-47));
         image.type = Image.Type.Sliced;
-        Assert.True(Click(45));
+        Assert.True(Click(-47));
         Assert.False(Click(49.5f));
     }
 
