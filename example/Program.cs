@@ -86,17 +86,28 @@ public static class Host
     static void Show(GameObject g, int depth)
     {
         string seen = g.name;
+        if (g.transform.localPosition != Vector3.zero)
+            seen += " at " + g.transform.localPosition;
+        if (g.transform.localRotation.eulerAngles.z != 0)
+            seen += $" turned {Number(g.transform.localRotation.eulerAngles.z)}°";
         if (g.GetComponent<Text>() is Text text)
             seen += $" \"{text.text}\"";
         if (g.GetComponent<Image>() is Image image && image.sprite != null)
-            seen += $" [{image.sprite.name}]";
+            seen += $" [{image.sprite.name}]" + (image.fillAmount < 1 ? $" filled {Number(image.fillAmount)}" : "");
+        if (g.GetComponent<Graphic>() is Graphic graphic && graphic.color.a != 1)
+            seen += $" faded to {Number(graphic.color.a)}";
         if (g.GetComponent<CanvasGroup>() is CanvasGroup group)
-            seen += $" alpha={group.alpha.ToString("0.##", CultureInfo.InvariantCulture)}";
+            seen += $" alpha={Number(group.alpha)}";
+        if (g.GetComponent<AudioSource>() is AudioSource source && source.isPlaying)
+            seen += " playing";
+        if (g.GetComponent<EventSystem>() is EventSystem events)
+            seen += $" drag threshold {events.pixelDragThreshold}";
         if (g.GetComponent<Button>() is Button button && !button.interactable)
             seen += " (can't press)";
         if (g.GetComponent<LineRenderer>() is LineRenderer line)
             seen += $" wave of {line.positionCount} points";
         Console.WriteLine(new string(' ', depth * 2) + seen);
+        static string Number(float f) => f.ToString("0.##", CultureInfo.InvariantCulture);
         for (int i = 0; i < g.transform.childCount; i++)
             if (g.transform.GetChild(i).gameObject.activeSelf)
                 Show(g.transform.GetChild(i).gameObject, depth + 1);
