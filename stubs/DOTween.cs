@@ -118,14 +118,8 @@ namespace DG.Tweening
         /// <summary>Stops without completing; a null tween is ignored.</summary>
         public static void Kill(this Tween tween, bool complete = false)
         {
-            if (tween == null)
-                return;
-            if (complete && !tween.killed)
-            {
-                tween.apply(1);
-                tween.onComplete?.Invoke();
-            }
-            tween.killed = true;
+            if (tween != null)
+                tween.killed = true;
         }
     }
 

@@ -15,7 +15,7 @@ namespace UniRx
         public static Unit Default => default;
     }
 
-    public enum FrameCountType { Update, FixedUpdate, EndOfFrame }
+    public enum FrameCountType { Update }
 
     sealed class AnonymousObservable<T> : IObservable<T>
     {

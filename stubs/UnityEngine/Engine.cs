@@ -143,7 +143,7 @@ namespace UnityEngine
             pendingScene = null;
             foreach (var root in roots.ToList())
                 DestroyNow(root);
-            SceneManager.active = new Scene { name = scenes[index].name, buildIndex = index };
+            SceneManager.active = new Scene { name = scenes[index].name };
             loading = true;
             try
             {

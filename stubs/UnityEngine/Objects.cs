@@ -68,7 +68,6 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)Engine.AddComponent(this, typeof(T));
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
         internal Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
-        public T GetComponentInChildren<T>() => transform.GetComponentInChildren<T>();
 
         /// <summary>Calls the named method on every script of this object, as a native plug-in's callback does.</summary>
         public void SendMessage(string methodName)
@@ -105,7 +104,6 @@ namespace UnityEngine
             get => enabledValue;
             set { enabledValue = value; Engine.Refresh(go); }
         }
-        public bool isActiveAndEnabled => live;
     }
 
     public class MonoBehaviour : Behaviour
@@ -218,7 +216,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
     }
 
     public static class SceneManager

@@ -55,7 +55,7 @@ namespace UnityEngine
         public static float dpi => 320;
     }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { None, Escape }
 
     public static class Input
     {
@@ -67,8 +67,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float time => (float)Engine.now;
-        public static float deltaTime => Engine.FrameTime;
-        public static int frameCount => Engine.frameCount;
     }
 
     /// <summary>Kept as "key=value" lines (i: int, f: float, s: string) in a file in persistentDataPath.</summary>
