@@ -37,7 +37,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfValue = true;
-        internal Scene sceneValue;
 
         public Transform transform { get; }
 
@@ -48,14 +47,14 @@ namespace UnityEngine
             this.name = name;
             transform = new RectTransform { go = this };
             components.Add(transform);
-            sceneValue = SceneManager.GetActiveScene();
+            scene = SceneManager.GetActiveScene();
             if (asRoot)
                 Engine.roots.Add(this);
         }
 
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy => activeSelfValue && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public Scene scene => sceneValue;
+        public Scene scene { get; }
 
         public void SetActive(bool value)
         {
