@@ -61,8 +61,7 @@ public static class Scenes
         Press("share", sharePanel.transform, game.btnShare);
         Press("saveImage", sharePanel.transform, game.btnSaveImage);
 
-        var popupObj = new GameObject("popup");
-        popupObj.transform.SetParent(root);
+        var popupObj = Group("popup", root);
         var popup = game.rxPopup = popupObj.AddComponent<RxPopup>();
         popup.text = Label("text", popupObj.transform, "");
         popup.btnYes = Press("yes", popupObj.transform, null);
@@ -70,15 +69,12 @@ public static class Scenes
         popup.btnClose = Press("close", popupObj.transform, null);
         popupObj.SetActive(false);
 
-        var toast = new GameObject("toast").AddComponent<VToast>();
-        toast.transform.SetParent(root);
+        var toast = Group("toast", root).AddComponent<VToast>();
         toast.showTime = 1.5f;
-        toast.canvasGroup = new GameObject("toastPanel").AddComponent<CanvasGroup>();
-        toast.canvasGroup.transform.SetParent(toast.transform);
+        toast.canvasGroup = Group("toastPanel", toast.transform).AddComponent<CanvasGroup>();
         toast.uiText = Label("toastText", toast.canvasGroup.transform, "");
 
-        var oppo = new GameObject("oppo").AddComponent<oppo>();
-        oppo.transform.SetParent(root);
+        var oppo = Group("oppo", root).AddComponent<oppo>();
         Press("oppoMore", oppo.transform, oppo.More);
         Press("oppoPrivacy", oppo.transform, oppo.Privacy);
         Press("oppoClose", oppo.transform, oppo.Close);
@@ -98,9 +94,7 @@ public static class Scenes
     {
         var mode = game.gameMode = screen.gameObject.AddComponent<GameMode>();
         mode.game = game;
-        var mic = new GameObject("microphone");
-        mic.transform.SetParent(screen);
-        mode.microphone = mic.AddComponent<MicrophoneInput>();
+        mode.microphone = Group("microphone", screen).AddComponent<MicrophoneInput>();
 
         mode.recordObj = Group("record", screen);
         mode.humanAnimalObjM = new[] { "human", "animal" }.Select(n => Picture(n + "Image", mode.recordObj.transform, n).gameObject).ToArray();
