@@ -23,7 +23,7 @@ public class LanguageController
 	}),
 	new Trans("record_failed", new string[]{
 		"Не удалось определить голос",
-        "无法确定声音"
+        "Failed to recognize the voice"
 	}),
 	new Trans("video", new string[]{
 		"Открыть новый элемент за просмотр рекламы?",

@@ -18,7 +18,7 @@ public class MicrophoneInput : MonoBehaviour
         audio = GetComponent<AudioSource>();
         audio.clip = Microphone.Start(null, true, 1, 44100);
         audio.loop = true;
-        while (!(Microphone.GetPosition(null) > 0)) { }
+        while (Microphone.IsRecording(null) && !(Microphone.GetPosition(null) > 0)) { }
         audio.Play();
         isRecord = true;
     }
@@ -26,6 +26,8 @@ public class MicrophoneInput : MonoBehaviour
     public void StopRecord()
     {
         isRecord = false;
+        Microphone.End(null);
+        GetComponent<AudioSource>().Stop();
     }
 
     void Update()

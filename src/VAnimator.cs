@@ -91,12 +91,13 @@ public class VAnimator : MonoBehaviour
                 // fades over 0.2 s and the object is deactivated when the fade ends.
                 if (loopCount != 0 && currentLoopCount >= loopCount)
                 {
-                    image.DOFade(0, 0.2f);
+                    var fade = image.DOFade(0, 0.2f);
+                    Disposable.Create(() => fade.Kill()).AddTo(dis);
 
                     Observable.Timer(TimeSpan.FromSeconds(0.2f)).Subscribe(__ =>
                     {
                         gameObject.SetActive(false);
-                    });
+                    }).AddTo(dis);
                     return;
                 }
             }

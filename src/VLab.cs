@@ -79,10 +79,10 @@ public class VLab : MonoBehaviour
 
     public static void mixList(System.Collections.IList list)
     {
-        // Shuffles in place by swapping each position with a random position anywhere in the list.
+        // Shuffles in place by swapping each position with a random position from it to the end.
         for (int i = 0; i < list.Count; ++i)
         {
-            int rnd = UnityEngine.Random.Range(0, list.Count);
+            int rnd = UnityEngine.Random.Range(i, list.Count);
             var mem = list[i];
             list[i] = list[rnd];
             list[rnd] = mem;

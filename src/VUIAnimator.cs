@@ -85,18 +85,18 @@ public class VUIAnimator : MonoBehaviour
     {
         // Activation reads state.Value while the tweens use x. They are equal when called from the
         // subscription.
-        if (stateList[state.Value].active == true)
+        if (stateList.Count > state.Value && stateList[state.Value].active == true)
         {
             gameObject.SetActive(true);
         }
 
-        // Running tweens are paused, not killed, before new ones start on the same properties.
+        // Running tweens are killed before new ones start on the same properties.
         if (posTween != null && posTween.IsPlaying())
-            posTween.Pause();
+            posTween.Kill();
         if (scaleTween != null && scaleTween.IsPlaying())
-            scaleTween.Pause();
+            scaleTween.Kill();
         if (colorTween != null && colorTween.IsPlaying())
-            colorTween.Pause();
+            colorTween.Kill();
 
         // An x past the end of stateList gets the DOTween default ease and TIME_DEFAULT, but
         // starts no tween.
@@ -128,7 +128,7 @@ public class VUIAnimator : MonoBehaviour
         {
             posTween.OnComplete(() =>
             {
-                if (stateList[state.Value].active == false && Application.isPlaying)
+                if (stateList.Count > state.Value && stateList[state.Value].active == false && Application.isPlaying)
                 {
                     gameObject.SetActive(false);
                 }
@@ -140,7 +140,7 @@ public class VUIAnimator : MonoBehaviour
     {
         // Includes inactive animators. SetActive runs OnEnable and subscribes first, so the new
         // value then reaches Animation.
-        var list = Resources.FindObjectsOfTypeAll<VUIAnimator>().Where(x => x.isScene = true).ToList();
+        var list = Resources.FindObjectsOfTypeAll<VUIAnimator>().Where(x => x.isScene == true).ToList();
         var findList = list.FindAll(x => x.nameAnimator == nameAnimator);
         foreach (var item in findList)
         {
@@ -157,9 +157,10 @@ public class VUIAnimator : MonoBehaviour
         var list = Resources.FindObjectsOfTypeAll<VUIAnimator>().Where(x => x.nameAnimator == nameAnim && x.stateList.Count > 0).ToList();
         foreach (var item in list)
         {
-            item.rectTrans.anchoredPosition = item.stateList[0].pos;
-            item.rectTrans.localScale = item.stateList[0].scale;
-            item.image.color = item.stateList[0].color;
+            var image = item.GetComponent<Image>();
+            image.rectTransform.anchoredPosition = item.stateList[0].pos;
+            image.rectTransform.localScale = item.stateList[0].scale;
+            image.color = item.stateList[0].color;
             item.state.Value = 0;
         }
     }

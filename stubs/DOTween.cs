@@ -1,5 +1,5 @@
 // Stand-in for DOTween (DG.Tweening, not served): tweens run on the engine's frame loop by game time
-// from the current value to the target with their ease; loops, OnComplete, Pause and Kill.
+// from the current value to the target with their ease; loops, OnComplete and Kill.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,18 +19,15 @@ namespace DG.Tweening
         internal int loops = 1, loop;
         internal Action<float> apply;
         internal TweenCallback onComplete;
-        internal bool playing = true, killed;
+        internal bool killed;
 
-        public bool IsPlaying() => playing && !killed;
-        public void Pause() => playing = false;
+        public bool IsPlaying() => !killed;
 
         /// <summary>Advances by dt; false once it has ended.</summary>
         internal bool Step(float dt)
         {
             if (killed)
                 return false;
-            if (!playing)
-                return true;
             elapsed += dt;
             if (elapsed >= duration - 1e-6f)
             {

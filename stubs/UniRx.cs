@@ -46,6 +46,11 @@ namespace UniRx
         }
     }
 
+    public static class Disposable
+    {
+        public static IDisposable Create(Action dispose) => new ActionDisposable(dispose);
+    }
+
     public class Subject<T> : IObservable<T>, IObserver<T>
     {
         readonly List<IObserver<T>> observers = new List<IObserver<T>>();

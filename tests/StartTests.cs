@@ -1,6 +1,9 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -148,6 +151,8 @@ public class StartTests : Play
         Assert.Equal(50, wave.positionCount);
         Assert.True(Enumerable.Range(0, 50).Max(i => Mathf.Abs(wave.GetPosition(i).y)) > 10);
         Type("up recordBtn", "wait 1");
+        Assert.False(Obj("microphone").GetComponent<AudioSource>().isPlaying);
+        Assert.False(Microphone.IsRecording(null));
         Assert.True(Obj("loadIndicator").activeInHierarchy);
         Assert.False(Obj("result").activeSelf);
         Type("wait 1.1");
@@ -168,10 +173,11 @@ public class StartTests : Play
     [Theory]
     [InlineData(true, "0.3")]
     [InlineData(false, "1")]
-    public void A_short_or_silent_recording_toasts_record_failed(bool voice, string seconds)
+    public void A_short_recording_or_one_with_no_microphone_toasts_record_failed(bool voice, string seconds)
     {
-        Type("tap play", "wait 0.5", "tap human", "wait 0.5", voice ? "mic " + Voice() : "mic", "down recordBtn", "wait " + seconds, "up recordBtn", "wait 0.5");
-        Assert.Equal("无法确定声音", Obj("toastText").GetComponent<Text>().text);
+        var typing = Task.Run(() => Type("tap play", "wait 0.5", "tap human", "wait 0.5", voice ? "mic " + Voice() : "mic", "down recordBtn", "wait " + seconds, "up recordBtn", "wait 0.5"));
+        Assert.True(typing.Wait(TimeSpan.FromSeconds(10)));
+        Assert.Equal("Failed to recognize the voice", Obj("toastText").GetComponent<Text>().text);
         Assert.False(Obj("loadIndicator").activeSelf);
         Assert.True(Obj("recordBtn").activeSelf);
     }
@@ -263,15 +269,28 @@ public class StartTests : Play
     public void VUIAnimator_tweens_to_a_state_and_SetDefault_snaps_to_state_0()
     {
         var animator = Obj("startAnimator").GetComponent<VUIAnimator>();
+        var asset = new GameObject("asset");
+        asset.SetActive(false);
+        var never = asset.AddComponent<Image>().gameObject.AddComponent<VUIAnimator>();
+        never.nameAnimator = "start";
+        never.isScene = false;
+        never.stateList.Add(new VUIAnimator.State(0.5f, Vector2.one * 5, Vector3.one, Color.white, Ease.OutQuad, true, Vector3.zero));
         VUIAnimator.SetDefault("start");
         Assert.Equal(new Vector2(0, -200), animator.rectTrans.anchoredPosition);
         Assert.Equal(0.5f, animator.image.color.a);
+        Assert.Equal(Vector2.one * 5, asset.GetComponent<RectTransform>().anchoredPosition);
         VUIAnimator.SetState("start", 1);
+        Assert.False(asset.activeSelf);
+        Assert.False(never.isScene);
         Type("wait 0.2");
         Assert.InRange(animator.rectTrans.anchoredPosition.y, -199f, -1f);
         Type("wait 0.4");
         Assert.Equal(Vector2.zero, animator.rectTrans.anchoredPosition);
         Assert.Equal(Color.white, animator.image.color);
+        VUIAnimator.SetState("start", 9);
+        Type("wait 0.6");
+        Assert.Equal(Vector2.zero, animator.rectTrans.anchoredPosition);
+        Assert.True(animator.gameObject.activeSelf);
     }
 
     [Fact]

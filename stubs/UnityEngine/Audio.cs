@@ -50,7 +50,7 @@ namespace UnityEngine
         public void Play()
         {
             startTime = Engine.now;
-            if (!mute)
+            if (!mute && clip != null)
                 Console.WriteLine("sound: " + clip.name);
         }
 
@@ -60,12 +60,13 @@ namespace UnityEngine
         public void GetOutputData(float[] data, int channel)
         {
             long end = isPlaying ? (long)((Engine.now - startTime) * clip.frequency) : 0;
+            float[] samples = clip != null ? clip.data : new float[0];
             for (int i = 0; i < data.Length; i++)
             {
                 long k = end - data.Length + i;
-                if (loop && clip.data.Length > 0)
-                    k %= clip.data.Length;
-                data[i] = k >= 0 && k < clip.data.Length ? clip.data[k] : 0;
+                if (loop && samples.Length > 0)
+                    k %= samples.Length;
+                data[i] = k >= 0 && k < samples.Length ? samples[k] : 0;
             }
         }
     }
@@ -74,14 +75,23 @@ namespace UnityEngine
     {
         static bool recording;
 
-        /// <summary>A clip of what the microphone hears: the WAV in Engine.microphoneFile, else silence.</summary>
+        /// <summary>
+        /// A clip of what the microphone hears: the WAV in Engine.microphoneFile. With no file, as with
+        /// no microphone or no permission, nothing records and the clip is null.
+        /// </summary>
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
-            recording = true;
-            AudioClip clip = Engine.microphoneFile != null ? AudioClip.Load(Engine.microphoneFile) : AudioClip.Create("", lengthSec * frequency, 1, frequency, false);
+            recording = Engine.microphoneFile != null;
+            if (!recording)
+                return null;
+            AudioClip clip = AudioClip.Load(Engine.microphoneFile);
             clip.name = "microphone";
             return clip;
         }
+
+        public static bool IsRecording(string deviceName) => recording;
+
+        public static void End(string deviceName) => recording = false;
 
         public static int GetPosition(string deviceName) => recording ? 1 : 0;
     }
