@@ -1,5 +1,5 @@
 // Stand-in for Unity's audio (UnityEngine): clips read from WAV files (NAudio), sources that print
-// what they play, and a microphone that hears the WAV the host gives it (silence without one).
+// what they play, and a microphone that hears the WAV the host gives it (no microphone without one).
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -32,7 +32,7 @@ namespace UnityEngine
         /// <summary>Set by Application.Quit: the host ends its run.</summary>
         public static bool quit;
 
-        /// <summary>The WAV file the microphone hears; null: silence.</summary>
+        /// <summary>The WAV file the microphone hears; null: no microphone.</summary>
         public static string microphoneFile;
 
         /// <summary>Registers what a scene file holds: build makes its objects, which wake once it returns.</summary>
