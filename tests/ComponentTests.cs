@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>JOBS.md part two, the components the main scene does not place, driven as the engine would; then the rules the jobs rest on.</summary>
+/// <summary>The components the main scene does not place, driven as the engine would; then the rules they rest on.</summary>
 public class ComponentTests : Play
 {
     static void Send<T>(GameObject target, ExecuteEvents.EventFunction<T> function, float x, float y) where T : IEventSystemHandler =>

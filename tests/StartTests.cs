@@ -9,7 +9,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The jobs of JOBS.md part one, typed into the start as a player would.</summary>
+/// <summary>The game played through the start, its commands typed as a player would.</summary>
 public class StartTests : Play
 {
     static float Alpha(string screen) => Obj(screen).GetComponent<CanvasGroup>().alpha;
