@@ -37,7 +37,7 @@ public class Game : MonoBehaviour {
 	public List <Button> btnChooseL;
 	public int choose;
 
-	[Header ("Сcылки")]
+	[Header ("Ссылки")]
 	public string urlMoreGames;
 	public string iOSUrlMoreGames;
 	public string urlPolicy;

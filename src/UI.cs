@@ -22,7 +22,7 @@ public class UI : MonoBehaviour {
     public List<Button> btnChooseL;
     public int choose;
 
-    [Header("Сcылки")]
+    [Header("Ссылки")]
     public string urlMoreGames;
     public string urlPolicy;
 

@@ -27,7 +27,7 @@ public class VUIAnimator : MonoBehaviour
         public Vector3 scale; // состояния масштаба
         public Color color; // состояния цветов
         public Ease ease; // если нужна плавность при переходу в состояние
-        public bool active; // включать ли обьектscale
+        public bool active; // включать ли обьект
         [HideInInspector]
         public Vector3 posWorld;
 
@@ -44,7 +44,7 @@ public class VUIAnimator : MonoBehaviour
     }
 
     public string nameAnimator; // имя аниматора
-    public List<State> stateList; // состояния, обязательно должно быть больше 0подачается state = 0
+    public List<State> stateList; // состояния, обязательно должно быть больше 0, по умолчанию state = 0
     [HideInInspector]
     public IntReactiveProperty state;
 
