@@ -120,31 +120,29 @@ public class GameMode : MonoBehaviour
     {
         CheckOldPlayer();
 
-        List<string> toysPhrase = VLab.parseString(Application.systemLanguage == SystemLanguage.Russian ? groupContentL[3].ruPhrase : groupContentL[3].enPhrase, "|");
+        List<string> phrases = VLab.parseString(Application.systemLanguage == SystemLanguage.Russian ? groupContentL[3].ruPhrase : groupContentL[3].enPhrase, "|");
 
         for (int jj = 0; jj < groupContentL.Count; jj++)
         {
             for (int ii = 0; ii < groupContentL[jj].clipL.Count; ii++)
             {
-                int iii = ii;
-                int jjj = jj;
                 if (jj != 3)
                 {
-                    Button btn2 = Instantiate(btnIconPrefab);
-                    btn2.transform.SetParent(groupTransL[jj]);
-                    btn2.transform.localScale = Vector3.one;
-                    btn2.transform.findChildObj("icon").GetComponent<Image>().sprite = groupContentL[jj].spriteL[ii];
+                    Button btn = Instantiate(btnIconPrefab);
+                    btn.transform.SetParent(groupTransL[jj]);
+                    btn.transform.localScale = Vector3.one;
+                    btn.transform.findChildObj("icon").GetComponent<Image>().sprite = groupContentL[jj].spriteL[ii];
 
-                    BtnClickAndLock(btn2, jjj, iii);
+                    BtnClickAndLock(btn, jj, ii);
                 }
                 else
                 {
-                    Button btn2 = Instantiate(btnPhrasePrefab);
-                    btn2.transform.SetParent(groupTransL[jj].GetChild(0));
-                    btn2.transform.localScale = Vector3.one;
-                    btn2.GetComponentInChildren<Text>().text = toysPhrase[ii];
+                    Button btn = Instantiate(btnPhrasePrefab);
+                    btn.transform.SetParent(groupTransL[jj].GetChild(0));
+                    btn.transform.localScale = Vector3.one;
+                    btn.GetComponentInChildren<Text>().text = phrases[ii];
 
-                    BtnClickAndLock(btn2, jjj, iii);
+                    BtnClickAndLock(btn, jj, ii);
                 }
             }
         }
@@ -175,19 +173,19 @@ public class GameMode : MonoBehaviour
 
         }
         btnGroup(0);
-        List<string> toysPhrase2 = VLab.parseString(Application.systemLanguage == SystemLanguage.Russian ? toysGroupContent.ruPhrase : toysGroupContent.enPhrase, "|");
+        List<string> toysPhrase = VLab.parseString(Application.systemLanguage == SystemLanguage.Russian ? toysGroupContent.ruPhrase : toysGroupContent.enPhrase, "|");
 
         for (int ii = 0; ii < toysGroupContent.spriteL.Count; ii++)
         {
             int iii = ii;
-            Button btn2 = Instantiate(btnToysPrefPrefab);
-            btn2.transform.SetParent(toysTrans);
-            btn2.transform.localScale = Vector3.one;
-            btn2.transform.findChildObj("icon").GetComponent<Image>().sprite = toysGroupContent.spriteL[ii];
-            btn2.GetComponentInChildren<Text>().text = toysPhrase2[ii];
-            btn2.transform.findChildObj("lock").SetActive(toysGroupContent.lockL[iii] && PlayerPrefs.GetInt("sound_toys_" + iii) == 0);
+            Button btn = Instantiate(btnToysPrefPrefab);
+            btn.transform.SetParent(toysTrans);
+            btn.transform.localScale = Vector3.one;
+            btn.transform.findChildObj("icon").GetComponent<Image>().sprite = toysGroupContent.spriteL[ii];
+            btn.GetComponentInChildren<Text>().text = toysPhrase[ii];
+            btn.transform.findChildObj("lock").SetActive(toysGroupContent.lockL[iii] && PlayerPrefs.GetInt("sound_toys_" + iii) == 0);
 
-            btn2.OnClickAsObservable().Subscribe(_ =>
+            btn.OnClickAsObservable().Subscribe(_ =>
             {
                 VSound.StopAllSounds();
                 if (!toysGroupContent.lockL[iii] || PlayerPrefs.GetInt("sound_toys_" + iii) == 1)
@@ -205,10 +203,10 @@ public class GameMode : MonoBehaviour
 
     }
 
-    void BtnClickAndLock(Button btn2, int jj, int ii)
+    void BtnClickAndLock(Button btn, int jj, int ii)
     {
-        btn2.transform.findChildObj("lock").SetActive(groupContentL[jj].lockL[ii] && PlayerPrefs.GetInt("sound_" + jj + "_" + ii) == 0 && isOldPlayer);
-        btn2.OnClickAsObservable().Subscribe(_ =>
+        btn.transform.findChildObj("lock").SetActive(groupContentL[jj].lockL[ii] && PlayerPrefs.GetInt("sound_" + jj + "_" + ii) == 0 && isOldPlayer);
+        btn.OnClickAsObservable().Subscribe(_ =>
         {
             VSound.StopAllSounds();
             if (!groupContentL[jj].lockL[ii] || PlayerPrefs.GetInt("sound_" + jj + "_" + ii) == 1 || !isOldPlayer)
@@ -225,9 +223,9 @@ public class GameMode : MonoBehaviour
 
     void btnGroup(int ii)
     {
-        foreach (Button btn2 in groupBtnL)
+        foreach (Button btn in groupBtnL)
         {
-            btn2.interactable = true;
+            btn.interactable = true;
         }
 
         foreach (Transform trans in groupTransL)
@@ -262,17 +260,17 @@ public class GameMode : MonoBehaviour
             max = Mathf.Max(max, microphone.loudness.Value);
             for (int ii = 0; ii < pointCount; ii++)
             {
-                float myFloat = Mathf.Clamp(microphone.loudness.Value, 0.3f, 15);
-                myFloat *= UnityEngine.Random.Range(2f, 5f);
-                myFloat *= (1f - (Mathf.Abs(ii - (pointCount / 2f)) / (pointCount / 2f)));
+                float pointY = Mathf.Clamp(microphone.loudness.Value, 0.3f, 15);
+                pointY *= UnityEngine.Random.Range(2f, 5f);
+                pointY *= (1f - (Mathf.Abs(ii - (pointCount / 2f)) / (pointCount / 2f)));
                 counter++;
                 if (counter % 2 == 0)
                 {
                     counter = 0;
                 }
 
-                myFloat *= counter != 0 ? -1 : 1;
-                pointTrans.localPosition = new Vector3(pointTrans.localPosition.x, myFloat, pointTrans.localPosition.z);
+                pointY *= counter != 0 ? -1 : 1;
+                pointTrans.localPosition = new Vector3(pointTrans.localPosition.x, pointY, pointTrans.localPosition.z);
                 pathLine.v3List.Add(pointTrans.transform.localPosition);
                 if (pathLine.v3List.Count < 2)
                 {
@@ -343,9 +341,7 @@ public class GameMode : MonoBehaviour
         {
             for (int ii = 0; ii < groupContentL[jj].clipL.Count; ii++)
             {
-                int iii = ii;
-                int jjj = jj;
-                if (PlayerPrefs.GetInt("sound_" + jjj + "_" + iii) == 1)
+                if (PlayerPrefs.GetInt("sound_" + jj + "_" + ii) == 1)
                 {
                     isOldPlayer = true;
                     return;
