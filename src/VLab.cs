@@ -14,11 +14,11 @@ public class VLab : MonoBehaviour
     /// </summary>
     public static GameObject findChildObj(Transform trans, string name)
     {
-        Transform trans1 = trans.GetComponentsInChildren<Transform>(true).FirstOrDefault(x => x.name == name);
+        Transform child = trans.GetComponentsInChildren<Transform>(true).FirstOrDefault(x => x.name == name);
 
-        if (trans1 == null)
+        if (child == null)
             return null;
-        return trans1.gameObject;
+        return child.gameObject;
     }
     /// <summary>
     /// Splits on a one-character separator and drops the leading spaces of each item: "a| b|" gives
@@ -71,9 +71,9 @@ public class VLab : MonoBehaviour
                 childObjs.Add(trans.GetChild(i).gameObject);
             }
         }
-        foreach (GameObject ggg in childObjs)
+        foreach (GameObject child in childObjs)
         {
-            MonoBehaviour.Destroy(ggg);
+            MonoBehaviour.Destroy(child);
         }
     }
 
@@ -103,7 +103,7 @@ public class VLab : MonoBehaviour
             case 1:
                 return Mathf.Floor(time / 60).ToString("00") + ":" + ((int)time % 60).ToString("00");
             case 2:
-                return Mathf.Floor(time / 60).ToString("00") + ":" + ((int)time % 60).ToString("00") + ":" + ((float)(time % 1) * (float)100).ToString("00");
+                return Mathf.Floor(time / 60).ToString("00") + ":" + ((int)time % 60).ToString("00") + ":" + (time % 1 * 100).ToString("00");
 
         }
         return time.ToString();
@@ -115,23 +115,23 @@ public class VLab : MonoBehaviour
     /// </summary>
     public static GameObject spawnObj(GameObject obj, Transform parent, Vector3 pos, Vector3 scale, bool isLocal)
     {
-        GameObject gg = Instantiate<GameObject>(obj, parent);
-        gg.transform.localScale = scale;
-        gg.transform.localRotation = Quaternion.identity;
+        GameObject spawned = Instantiate<GameObject>(obj, parent);
+        spawned.transform.localScale = scale;
+        spawned.transform.localRotation = Quaternion.identity;
         if (isLocal)
-            gg.transform.localPosition = pos;
+            spawned.transform.localPosition = pos;
         else
-            gg.transform.position = pos;
-        return gg;
+            spawned.transform.position = pos;
+        return spawned;
     }
 
     public static GameObject spawnObj(GameObject obj, Transform parent)
     {
-        GameObject gg = Instantiate<GameObject>(obj, parent);
-        gg.transform.localScale = Vector3.one;
-        gg.transform.localPosition = Vector3.zero;
-        gg.transform.localRotation = Quaternion.identity;
-        return gg;
+        GameObject spawned = Instantiate<GameObject>(obj, parent);
+        spawned.transform.localScale = Vector3.one;
+        spawned.transform.localPosition = Vector3.zero;
+        spawned.transform.localRotation = Quaternion.identity;
+        return spawned;
     }
    
     public static T randomElement<T>(IList<T> list)
@@ -168,14 +168,14 @@ public class VLab : MonoBehaviour
         // v is the chance of true, and values of 1 or more always give true.
         return UnityEngine.Random.value <= v;
     }
-    public static int FirstSubling(IList<Transform> list)
+    public static int FirstSibling(IList<Transform> list)
     {
         // Returns the list index of the transform with the lowest sibling index. Min throws on an
         // empty list.
-        List<int> b = list.Select(item => item.GetSiblingIndex()).ToList();
+        List<int> siblingIndexes = list.Select(item => item.GetSiblingIndex()).ToList();
 
-        int minSub = b.Min(x => x);
+        int minSibling = siblingIndexes.Min();
 
-        return list.IndexOf(list.FirstOrDefault(x => x.GetSiblingIndex() == minSub));
+        return list.IndexOf(list.FirstOrDefault(x => x.GetSiblingIndex() == minSibling));
     }
 }

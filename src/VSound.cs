@@ -95,12 +95,12 @@ public class VSound : MonoBehaviour
         }
         // AddComponent<VSound> runs Awake at once, which registers the object. The AudioSource and
         // its clip must be set up before that call.
-        GameObject game = new GameObject();
+        GameObject obj = new GameObject();
 
-        game.AddComponent<AudioSource>().clip = clip;
-        game.GetComponent<AudioSource>().playOnAwake = false;
-        game.name = clip.name;
-        return game.AddComponent<VSound>();
+        obj.AddComponent<AudioSource>().clip = clip;
+        obj.GetComponent<AudioSource>().playOnAwake = false;
+        obj.name = clip.name;
+        return obj.AddComponent<VSound>();
     }
     void Awake()
     {
@@ -135,8 +135,8 @@ public class VSound : MonoBehaviour
         }
         else
         {
-            VSound gg = VSound.New(clipName);
-            gg.play();
+            VSound sound = VSound.New(clipName);
+            sound.play();
         }
     }
     public static void Play(AudioClip clip)
@@ -148,8 +148,8 @@ public class VSound : MonoBehaviour
         }
         else
         {
-            VSound gg = VSound.New(clip);
-            gg.play();
+            VSound sound = VSound.New(clip);
+            sound.play();
         }
     }
     // Private function to start the audio
@@ -182,11 +182,11 @@ public class VSound : MonoBehaviour
     {
         // Finds objects by type rather than through the registry. Destroyed objects unregister
         // themselves in OnDestroy.
-        VSound[] mass = GameObject.FindObjectsOfType<VSound>();
-        for (var i = 0; i < mass.Length; i++)
+        VSound[] sounds = GameObject.FindObjectsOfType<VSound>();
+        for (var i = 0; i < sounds.Length; i++)
         {
-            if (mass[i].name != TAP_CLIP_NAME)
-                GameObject.Destroy(mass[i].gameObject);
+            if (sounds[i].name != TAP_CLIP_NAME)
+                GameObject.Destroy(sounds[i].gameObject);
         }
     }
 }

@@ -95,7 +95,7 @@ public class ComponentTests : Play
         var second = VLab.spawnObj(first, parent);
         Assert.Equal(Vector3.one * 2, first.transform.localScale);
         Assert.Equal(Vector3.zero, second.transform.localPosition);
-        Assert.Equal(1, VLab.FirstSubling(new[] { second.transform, first.transform }));
+        Assert.Equal(1, VLab.FirstSibling(new[] { second.transform, first.transform }));
         Assert.Same(second, VLab.findChildObj(parent, "child(Clone)(Clone)"));
         VLab.destroyAllChild(parent, first);
         Engine.Frame();
