@@ -42,7 +42,7 @@ public class Game : MonoBehaviour {
 	public string iOSUrlMoreGames;
 	public string urlPolicy;
 
-	private CompositeDisposable adsDisposible;
+	private CompositeDisposable adsDisposable;
 
 	/// <summary>
 	/// Order matters: unlock state must be loaded before showChoose sets each button's lock icon
@@ -76,7 +76,7 @@ public class Game : MonoBehaviour {
 	}
 
 	private void rxSubscribe() {
-		adsDisposible = new CompositeDisposable();
+		adsDisposable = new CompositeDisposable();
 
 		Preferences.soundEnabled.Subscribe(on => VSound.mute = !on).AddTo(this);
 
@@ -120,7 +120,7 @@ public class Game : MonoBehaviour {
 			applyChoose();
 			changeScreen(gameCanvasGroup, chooseCanvasGroup, 1);
 		} else {
-			adsDisposible.Clear();
+			adsDisposable.Clear();
 			rxPopup.init(0, 0);
 		}
 	}

@@ -52,7 +52,7 @@ public class GameMode : MonoBehaviour
 
     private CompositeDisposable dis; // Стек, где будет храниться подписка
     private CompositeDisposable disBtn; // Стек, где будет храниться подписка
-    private CompositeDisposable adsDisposible; // Стек, где будет храниться подписка
+    private CompositeDisposable adsDisposable; // Стек, где будет храниться подписка
 
     Tweener tween;
     float timer;
@@ -62,7 +62,7 @@ public class GameMode : MonoBehaviour
     {
         dis = new CompositeDisposable();
         disBtn = new CompositeDisposable();
-        adsDisposible = new CompositeDisposable();
+        adsDisposable = new CompositeDisposable();
 
         if (game.choose == 0)
         {
@@ -194,7 +194,7 @@ public class GameMode : MonoBehaviour
                 }
                 else
                 {
-                    adsDisposible.Clear();
+                    adsDisposable.Clear();
                     game.rxPopup.init(0, 0);
                 }
             }).AddTo(this);
@@ -215,7 +215,7 @@ public class GameMode : MonoBehaviour
             }
             else
             {
-                adsDisposible.Clear();
+                adsDisposable.Clear();
                 game.rxPopup.init(0, 0);
             }
         }).AddTo(this);
@@ -355,7 +355,7 @@ public class GameMode : MonoBehaviour
         microphone.StopRecord();
         dis.Clear();
         disBtn.Clear();
-        adsDisposible.Clear();
+        adsDisposable.Clear();
         game.rxPopup.gameObject.SetActive(false);
         VSound.StopAllSounds();
         VSound.DestroyAllSounds();

@@ -26,10 +26,10 @@ public class UI : MonoBehaviour {
     public string urlMoreGames;
     public string urlPolicy;
 
-    private CompositeDisposable adsDisposible;
+    private CompositeDisposable adsDisposable;
     
     void Start () {
-        adsDisposible = new CompositeDisposable ();
+        adsDisposable = new CompositeDisposable ();
 
         for (int i = 0; i < btnChooseL.Count; i++) {
             // Copy the index so each click handler keeps its own item number instead of sharing
@@ -83,7 +83,7 @@ public class UI : MonoBehaviour {
             changeScreen (gameCanvasGroup, chooseCanvasGroup, 1);
         } else {
 
-            adsDisposible.Clear ();
+            adsDisposable.Clear ();
 
             game.rxPopup.init (0, 0);
 
@@ -159,11 +159,11 @@ public class UI : MonoBehaviour {
         string hashtag = "#bigbeep http://share.example/app";
         // The decimal point is dropped from the milliseconds, so a Time.time of 1.2345 gives
         // "img_12345".
-        string imgNote = "img_" + ((Time.time * 1000f).ToString ()).Replace (".", string.Empty);
+        string imgName = "img_" + ((Time.time * 1000f).ToString ()).Replace (".", string.Empty);
         string text = LanguageController.GetString ("iplay") + " " + LanguageController.GetString ("inapp") + " " + LanguageController.GetString ("app_name") + " " + hashtag;
         // The share panel stays invisible until two Update frames after the share call.
         shareCanvasGroup.alpha = 0f;
-        GetComponent<Share> ().OnShareTextWithImage (text, imgNote, shareRect);
+        GetComponent<Share> ().OnShareTextWithImage (text, imgName, shareRect);
         Observable.TimerFrame (2, FrameCountType.Update).Subscribe (_ => {
             shareCanvasGroup.alpha = 1f;
         });
@@ -172,10 +172,10 @@ public class UI : MonoBehaviour {
     public void btnSaveImage () {
         VSound.Tap ();
         // The "u" format ends in Z and contains colons, so "12:30:05Z" becomes "12_30_05".
-        string imgNote = "img_" + System.DateTime.Now.ToString ("u").Replace ("Z", string.Empty).Replace (":", "_") + ".png";
+        string imgName = "img_" + System.DateTime.Now.ToString ("u").Replace ("Z", string.Empty).Replace (":", "_") + ".png";
         string path = "/" + LanguageController.GetString ("app_name") + "/";
         shareCanvasGroup.alpha = 0f;
-        GetComponent<Share> ().OnSaveImage (path, imgNote);
+        GetComponent<Share> ().OnSaveImage (path, imgName);
         Observable.TimerFrame (2, FrameCountType.Update).Subscribe (_ => {
             shareCanvasGroup.alpha = 1f;
         });
