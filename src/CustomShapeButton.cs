@@ -24,7 +24,7 @@ public class CustomShapeButton : MonoBehaviour, ICanvasRaycastFilter {
         var rt = (RectTransform)transform;
 
         Vector2 localPos;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)transform, sp, eventCamera, out localPos);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, sp, eventCamera, out localPos);
 
         // Converts pivot-relative coordinates to ones measured from the rect's bottom-left. E.g.
         // width 200, pivot 0.5: local -100 becomes 0.

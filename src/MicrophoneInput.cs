@@ -47,6 +47,6 @@ public class MicrophoneInput : MonoBehaviour
         {
             current += Mathf.Abs(s);
         }
-        return current / 256;
+        return current / data.Length;
     }
 }
