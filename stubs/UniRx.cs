@@ -188,7 +188,7 @@ namespace UniRx
         /// <summary>Ends the stream when target is disabled.</summary>
         public static IObservable<T> TakeUntilDisable<T>(this IObservable<T> source, GameObject target) => new AnonymousObservable<T>(o =>
         {
-            var trigger = target.GetComponent<ObservableEnableTrigger>() ?? target.AddComponent<ObservableEnableTrigger>();
+            var trigger = ObservableTriggerExtensions.GetOrAdd<ObservableEnableTrigger>(target);
             IDisposable subscription = null, end = null;
             end = trigger.OnDisableAsObservable().Subscribe(_ =>
             {
@@ -221,7 +221,7 @@ namespace UniRx
             if (!gameObject)
                 disposable.Dispose();
             else
-                (gameObject.GetComponent<ObservableDestroyTrigger>() ?? gameObject.AddComponent<ObservableDestroyTrigger>()).disposables.Add(disposable);
+                ObservableTriggerExtensions.GetOrAdd<ObservableDestroyTrigger>(gameObject).disposables.Add(disposable);
             return disposable;
         }
     }
@@ -275,7 +275,7 @@ namespace UniRx.Triggers
 
     public static class ObservableTriggerExtensions
     {
-        static T GetOrAdd<T>(GameObject gameObject) where T : Component => gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>();
+        internal static T GetOrAdd<T>(GameObject gameObject) where T : Component => gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>();
 
         public static IObservable<PointerEventData> OnPointerDownAsObservable(this Component component) =>
             GetOrAdd<ObservablePointerDownTrigger>(component.gameObject).OnPointerDownAsObservable();
